@@ -1,0 +1,68 @@
+using System.IO;
+using System.Drawing;
+using System.Drawing.Imaging;
+namespace Fenledex.ImageTools
+{
+	/// <summary>
+	/// Static helpers that work on encoded image bytes. Every result is re-encoded, as BMP for a
+	/// new bitmap and PNG for a blend.
+	/// </summary>
+	public class ImageBlender
+	{
+		/// <summary>
+		/// Produces a w×h 32-bit ARGB image whose pixels all start fully transparent, encoded as
+		/// BMP.
+		/// </summary>
+		public static byte[] CreateBitmap(int w, int h)
+		{
+			Bitmap img = new Bitmap(w, h, PixelFormat.Format32bppArgb);
+			MemoryStream ms = new MemoryStream();
+			img.Save(ms, ImageFormat.Bmp);
+			return ms.GetBuffer();
+		}
+
+		/// <summary>
+		/// The output takes the first image's size. The second image is drawn at its own pixel size
+		/// at the top-left corner, so any part of it beyond the first image's bounds is clipped.
+		/// </summary>
+		public static byte[] Blend(byte[] img1Raw,byte[] img2Raw)
+		{
+            
+            MemoryStream mem_img1 = new MemoryStream(img1Raw);
+            Bitmap sour_img1 = new Bitmap(mem_img1);
+            MemoryStream mem_img2 = new MemoryStream(img2Raw);
+            Bitmap sour_img2 = new Bitmap(mem_img2);
+
+         
+            Bitmap result = new Bitmap(sour_img1.Width, sour_img1.Height, PixelFormat.Format32bppArgb);
+
+           
+            Graphics g = Graphics.FromImage(result);
+            // Draw order matters: the second image's opaque pixels cover the first.
+            g.DrawImage(sour_img1, Point.Empty);
+            g.DrawImage(sour_img2, Point.Empty);
+            MemoryStream ms = new MemoryStream();
+            result.Save(ms, ImageFormat.Png);
+            return ms.GetBuffer();
+		}
+
+		/// <summary>
+		/// Draws the source scaled into the given rectangle on the canvas. The canvas keeps its
+		/// size, and anything outside it is clipped.
+		/// </summary>
+		public static byte[] Blend(byte[] canvasRaw, byte[] sourceRaw, int destinationX,int destinationY,int destinationW,int destinationH)
+		{
+
+            MemoryStream mem_img1 = new MemoryStream(canvasRaw);
+            Bitmap canvas = new Bitmap(mem_img1);
+            MemoryStream mem_img2 = new MemoryStream(sourceRaw);
+            Bitmap sour_img2 = new Bitmap(mem_img2);
+            
+            Graphics g = Graphics.FromImage(canvas);
+            g.DrawImage(sour_img2, destinationX,destinationY,destinationW,destinationH);
+            MemoryStream ms = new MemoryStream();
+            canvas.Save(ms, ImageFormat.Png);
+            return ms.GetBuffer();
+		}
+	}
+}

@@ -211,7 +211,7 @@ namespace Fenledex.ImageTools
             {
                 Level curLevel = s;
                 
-                string targetImgName = targetTexturesPath+"\\"+curLevel.name+"FullTex.png";
+                string targetImgName = Path.Combine(targetTexturesPath, curLevel.name + "FullTex.png");
 
                 LevelMap map = curLevel.Map;
                 

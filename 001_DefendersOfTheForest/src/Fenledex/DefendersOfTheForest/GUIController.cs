@@ -130,6 +130,9 @@ namespace Fenledex.DefendersOfTheForest
             game = GameObject.Find("Game").GetComponent<GameController>();
             world = GameObject.Find("World").GetComponent<WorldController>();
             cam = Camera.main;
+            Interaction.Current.Zoom += HandleZoom;
+            Interaction.Current.Rotate += HandleRotate;
+            Interaction.Current.Pan += HandlePan;
         }
 
         private void HandleZoom(Interaction sender, InteractionEventArgs e)
@@ -223,6 +226,9 @@ namespace Fenledex.DefendersOfTheForest
 
         void OnDestroy()
         {
+            Interaction.Current.Zoom -= HandleZoom;
+            Interaction.Current.Rotate -= HandleRotate;
+            Interaction.Current.Pan -= HandlePan;
         }
 
         void OnGUI()

@@ -430,16 +430,14 @@ namespace Fenledex.DefendersOfTheForest
 			}
 			Time.timeScale = 0;
 			int score = 0;
-			// Score bands use thirds of the maximum O2. With a maximum of 30, full O2 scores 3 and
-			// 10 to 19 scores 1. Any other value scores 2, including below 10 and even 0, because
-			// the later if/else overwrites the 0 set above.
+			// Score bands use thirds of the maximum O2. With a maximum of 30, no O2 left scores 0,
+			// full O2 scores 3 and 10 to 19 scores 1. Any other value scores 2, including below 10.
 			float s = FinalO2 / 3.0f;
 			if (o2 == 0)
 			{
 				score = 0;
 			}
-
-			if (o2 == FinalO2)
+			else if (o2 == FinalO2)
 			{
 				score = 3;
 			}

@@ -1,6 +1,7 @@
 // Stand-in for the OpenIAB billing plugin, as the game's shop calls it. No store is on this
 // machine: init answers that billing is not supported and every purchase fails, unpaid. Only a
-// test's own call to OpenIAB.PayForTest makes it answer paid. Not the plugin's code.
+// test's own call to OpenIAB.PayForTest makes it answer paid, with the payload it was given or,
+// to test the game's check, a forged one. Not the plugin's code.
 using System;
 using System.Collections.Generic;
 
@@ -59,9 +60,14 @@ namespace OnePF
     public static class OpenIAB
     {
         static bool paid;
+        static string forged;
 
         /// <summary>For a test's own call only: the store answers paid from now on.</summary>
-        public static void PayForTest(bool answerPaid) => paid = answerPaid;
+        public static void PayForTest(bool answerPaid, string forgedPayload = null)
+        {
+            paid = answerPaid;
+            forged = forgedPayload;
+        }
 
         public static void init(Options options)
         {
@@ -78,7 +84,7 @@ namespace OnePF
 
         public static void purchaseProduct(string sku, string developerPayload)
         {
-            if (paid) OpenIABEventManager.PurchaseSucceeded(new Purchase { Sku = sku, DeveloperPayload = developerPayload });
+            if (paid) OpenIABEventManager.PurchaseSucceeded(new Purchase { Sku = sku, DeveloperPayload = forged ?? developerPayload });
             else OpenIABEventManager.PurchaseFailed(-1, "unpaid: no store on this machine");
         }
 

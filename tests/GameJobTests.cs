@@ -56,6 +56,10 @@ namespace Tests
             Assert.Contains("Label (614, 324, 384x324)", loading);
             Assert.Contains("Ad shown", output.Split("> gui")[0]);
             Assert.Contains("== scene GameScene", After(output, "press Start"));
+
+            string data = NewDataFolder();
+            File.WriteAllText(Path.Combine(data, "Wallet.txt"), "0|1\n");
+            Assert.Contains("Ad hidden", Play(ToFirstLevel, data));
         }
 
         [Fact]

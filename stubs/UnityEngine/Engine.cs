@@ -92,7 +92,6 @@ namespace UnityEngine
         {
             Time.deltaTime = realSeconds * Time.timeScale;
             Time.time += Time.deltaTime;
-            Input.BeginFrame();
             for (List<Behaviour> fresh; (fresh = Live<Behaviour>().Where(b => !b.started).ToList()).Count > 0;)
                 foreach (Behaviour b in fresh) { b.started = true; Call(b, "Start"); }
             Physics.Triggers();
@@ -220,7 +219,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => buttons[button] && !previous[button];
         public static bool GetMouseButtonUp(int button) => !buttons[button] && previous[button];
         public static float GetAxis(string axis) => axis == "Mouse ScrollWheel" ? scroll : 0;
-        internal static void BeginFrame() { }
         internal static void EndFrame() { keys.Clear(); scroll = 0; Array.Copy(buttons, previous, 2); }
     }
 

@@ -36,7 +36,10 @@ for (string line; (line = Console.ReadLine()) != null;)
             if (control == null) Console.WriteLine("no control \"" + text + "\"");
             else Click(new Vector3(control.Rect.center.x, Screen.height - control.Rect.center.y, 0));
             break;
-        case "cell": Click(LevelManager.CurrentLevel.Map.GridToScreen(new Vector3(F(1), 1, F(2)))); break;
+        case "cell":
+            if (GameObject.Find("World") == null) Console.WriteLine("no level is being played");
+            else Click(LevelManager.CurrentLevel.Map.GridToScreen(new Vector3(F(1), 1, F(2))));
+            break;
         case "scene": Application.LoadLevel(w[1]); Scenes.Step(); break;
         case "gui": foreach (GuiRecord r in Host.Gui) Console.WriteLine("  " + r); break;
         case "objects":

@@ -58,7 +58,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) => GetComponents(type).FirstOrDefault();
         public Component[] GetComponents(Type type) => components.Where(type.IsInstanceOfType).ToArray();
 
-        public GameObject gameObject => this;
         public Renderer renderer => GetComponent<Renderer>();
         public Collider collider => GetComponent<Collider>();
         public Rigidbody rigidbody => GetComponent<Rigidbody>();
@@ -108,7 +107,7 @@ namespace UnityEngine
         public bool IsInvoking(string method) => Engine.invokes.Any(i => i.target == this && i.method == method);
     }
 
-    public enum Space { World, Self }
+    public enum Space { World }
 
     public class Transform : Component
     {
@@ -161,7 +160,7 @@ namespace UnityEngine
         public void LookAt(Vector3 target) { if ((target - position).magnitude > 1e-5f) rotation = Quaternion.LookRotation(target - position); }
         public void Rotate(Vector3 axis, float angle) => localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
         public void Rotate(float x, float y, float z) => localRotation = localRotation * Quaternion.Euler(x, y, z);
-        public void Translate(Vector3 move, Space space) => position += space == Space.World ? move : rotation * move;
+        public void Translate(Vector3 move, Space space) => position += move;
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
             Quaternion q = Quaternion.AngleAxis(angle, axis);

@@ -155,11 +155,15 @@ namespace Tests
         }
 
         [Fact]
-        public void G11PauseSpeedAndTheMenuWithSettingsRestartAndMainMenu()
+        public void G11ZoomPanPauseSpeedAndTheMenuWithSettingsRestartAndMainMenu()
         {
             string data = NewDataFolder();
-            string output = Play(ToFirstLevel + "press pause\nwait 0.1\ngui\npress speedUp\nwait 0.1\ngui\nkey Escape\ngui\npress cancelicon\n" +
+            string output = Play(ToFirstLevel + "wheel 3\nobjects\nwheel 30\nobjects\nrdrag 600 300 700 300\nobjects\npress pause\nwait 0.1\ngui\npress speedUp\nwait 0.1\ngui\nkey Escape\ngui\npress cancelicon\n" +
                 "press Resume\nwait 1\nkey Escape\npress Restart Level\nwait 0.1\npress Start\nwait 1\nkey Escape\npress Back To Main Menu\n", data);
+            string[] objects = output.Split("> objects");
+            Assert.Contains("Main Camera (0.0, 80.0, -60.0) fov 63\n", objects[1]);
+            Assert.Contains("Main Camera (0.0, 80.0, -60.0) fov 63\n", objects[2]);
+            Assert.DoesNotContain("Main Camera (0.0, 80.0, -60.0)", objects[3]);
             Assert.Contains("[play]", output.Split("> gui")[1]);
             Assert.Contains("[normalSpeed]", output.Split("> gui")[2]);
             Assert.Contains("PAUSE MENU", output.Split("> gui")[3]);

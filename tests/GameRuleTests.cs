@@ -216,18 +216,10 @@ namespace Tests
         }
 
         [Fact]
-        public void TheWheelZoomsAndTheRightButtonPansTheCamera()
+        public void APanMovesTheCameraByTheChangeSinceTheLastPanEvent()
         {
             Play();
             Camera camera = Camera.main;
-            Host.Mouse(new Vector3(640, 360, 0), false, false, 5);
-            Scenes.Step();
-            Assert.Equal(65f, camera.fieldOfView);
-            Host.Mouse(new Vector3(640, 360, 0), false, false, 30);
-            Scenes.Step();
-            Assert.Equal(65f, camera.fieldOfView);
-
-            // A pan moves by the change since the last pan event.
             Host.Mouse(new Vector3(650, 360, 0), false, true);
             Scenes.Step();
             Vector3 before = camera.transform.position;

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 using static Tests.PlayerRun;
 
@@ -52,10 +53,14 @@ namespace Tests
         {
             string output = Play(ToMenu + "scene LevelSelectionScene\nwait 0.2\nclick 310 346\nwait 0.2\ngui\npress Start\nwait 0.1\n");
             string loading = After(output, "gui");
-            Assert.Contains("[tip1]", loading);
+            Assert.Matches(@"\[tip[1-7]\]", loading);
             Assert.Contains("Label (614, 324, 384x324)", loading);
             Assert.Contains("Ad shown", output.Split("> gui")[0]);
             Assert.Contains("== scene GameScene", After(output, "press Start"));
+
+            // Eight loads draw more than one of the seven tips.
+            string loads = Play(ToMenu + string.Concat(Enumerable.Repeat("scene LevelLoadingScene\nwait 0.1\ngui\n", 8)));
+            Assert.True(Regex.Matches(loads, @"\[tip\d\]").Select(m => m.Value).Distinct().Count() > 1);
 
             string data = NewDataFolder();
             File.WriteAllText(Path.Combine(data, "Wallet.txt"), "0|1\n");
@@ -192,10 +197,15 @@ namespace Tests
             File.WriteAllText(Path.Combine(data, "Wallet.txt"), "150|0\n");
             string output = Play(ToMenu + "scene ShopScene\nwait 0.1\ngui\npress 100\nwait 0.1\ngui\npress Buy 1000 coins: 3.33 TL\nwait 0.1\ngui\nkey Escape\n", data);
             Assert.Contains("Billing not supported", output);
-            Assert.Contains("Button (652, 180, 120x48) \"100\"\n", output.Split("> gui")[1]);
+            string before = output.Split("> gui")[1];
+            Assert.Contains("Button (652, 180, 120x48) \"100\" [coins]\n", before);
+            foreach (string group in new[] { "General", "Bear", "BeeHive", "Eagle", "Monkey", "Skunk" })
+                Assert.Contains("x96) \"\" [" + group + "]\n", before);
+            Assert.Contains("Texture (392, 1224, 48x36) \"\" [NotBoughtItem]", before);
             string after = output.Split("> gui")[2];
             Assert.Contains("Label (960, 43, 256x72) \"50\"", after);
-            Assert.Contains("Button (652, 180, 120x48) \"100\" (disabled)", after);
+            Assert.Contains("Button (652, 180, 120x48) \"100\" [coins] (disabled)", after);
+            Assert.Contains("[Skunk]\n  Label (92, 1224, 250x48) \"Damage\"\n  Texture (392, 1224, 48x36) \"\" [BoughtItem]\n  Texture (443, 1224, 48x36) \"\" [NotBoughtItem]\n  Texture (494, 1224, 48x36) \"\" [NotBoughtItem]\n", after);
             Assert.Contains("Purchase failed: unpaid", After(output, "gui"));
             string[] wallet = File.ReadAllLines(Path.Combine(data, "Wallet.txt"));
             Assert.Equal("50|0", wallet[0]);

@@ -70,7 +70,7 @@ namespace Tests
         [Fact]
         public void G5TheWorldIsBuiltFromTheMapWithTheHud()
         {
-            string output = Play(ToFirstLevel + "objects\ngui\ncell 6 1\ngui\n");
+            string output = Play(ToFirstLevel + "objects\ngui\ncell 1 3\ngui\n");
             string objects = After(output, "objects");
             Assert.Contains("Ground (0.0, 0.0, 0.0)", objects);
             Assert.Contains("Tree(Clone) (-15.0, 0.0, -15.0)", objects);
@@ -78,8 +78,8 @@ namespace Tests
             string hud = After(output, "gui").Split("> cell")[0];
             foreach (string box in new[] { "\"LEVEL 1\"", "\"0 of 2\"", "\"20\"", "\"0\"", "\"100\"", "\"3\" [seed]" })
                 Assert.Contains(box, hud);
-            // The blocked square offers no seed.
-            Assert.DoesNotContain("Button (647", After(output, "cell 6 1"));
+            // A road square offers no seed (the seed button would stand at 449, 390).
+            Assert.DoesNotContain("Button (449, 390", After(output, "cell 1 3"));
         }
 
         [Fact]

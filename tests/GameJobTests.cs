@@ -27,22 +27,24 @@ namespace Tests
             string output = Play(ToMenu, data);
             Assert.Contains("== scene MainMenuScene", output);
             string[] progress = File.ReadAllLines(Path.Combine(data, "LevelSettings.txt"));
-            Assert.Equal(new[] { "0|0|0|0|0|0|0|0", "1|0|0|0|1|0|0|0" }, progress);
+            Assert.Equal(new[] { "0|0|0|0|0|0|0|0", "1|0|0|0|1|0|0|0", "2|0|0|0|1|0|0|0", "3|0|0|0|1|0|0|0" }, progress);
             Assert.Equal("0|0", File.ReadAllLines(Path.Combine(data, "Wallet.txt"))[0]);
         }
 
         [Fact]
         public void G3LevelSelectionShowsLocksNumbersAndStarsScrollsAndOpensAnUnlockedLevel()
         {
-            string output = Play(ToMenu + "scene LevelSelectionScene\nwait 0.2\ngui\nobjects\ndrag 600 360 400 360\nobjects\nclick 627 346\nwait 0.1\nobjects\nscene LevelSelectionScene\nkey Escape\n");
+            string output = Play(ToMenu + "scene LevelSelectionScene\nwait 0.2\ngui\nobjects\ndrag 900 600 700 600\nobjects\ndrag 700 600 800 600\nobjects\nclick 165 346\nwait 0.1\nobjects\nscene LevelSelectionScene\nkey Escape\n");
             string gui = After(output, "gui");
             Assert.Contains("Label (169, 324, 307x58) \"1\"", gui);
             Assert.DoesNotContain("\"2\"", gui);
-            Assert.Contains("[lockedIcon]", gui);
+            Assert.Equal(3, gui.Split("[lockedIcon]").Length - 1);
             Assert.Equal(3, gui.Split("[star0]").Length - 1);
             Assert.Contains("Main Camera (19.9, 40.0, 16.0)", output.Split("> drag")[0]);
-            Assert.Contains("Main Camera (0.0, 40.0, 16.0)", output.Split("> drag")[1]);
-            string level = output.Split("> click 627 346")[1];
+            // The camera stays between the second tile and the second-to-last.
+            Assert.Contains("Main Camera (39.7, 40.0, 16.0)", output.Split("> drag")[1]);
+            Assert.Contains("Main Camera (29.7, 40.0, 16.0)", output.Split("> drag")[2]);
+            string level = output.Split("> click 165 346")[1];
             Assert.Contains("== scene LevelLoadingScene", level);
             Assert.DoesNotContain("MenuMusic", level.Split("> scene")[0]);
             Assert.EndsWith("== scene MainMenuScene\n", output);
@@ -147,16 +149,23 @@ namespace Tests
         public void G10AFinishedLevelScoresPaysUnlocksTheNextAndTheLastOneOpensTheOutro()
         {
             string data = NewDataFolder();
-            string output = Play(ToFirstLevel + "key E\ngui\npress Next Level\nwait 0.1\npress Start\nwait 0.1\ngui\nkey E\npress Next Level\n", data);
+            string output = Play(ToFirstLevel + "key E\ngui\npress Next Level\nwait 0.1\npress Start\nwait 0.1\ngui\n", data);
             string cleared = output.Split("> gui")[1];
             Assert.Contains("LEVEL CLEARED", cleared);
             Assert.Contains("\"+5\"", cleared);
             Assert.Contains("\"LEVEL 2\"", output.Split("> gui")[2]);
-            Assert.Contains("== scene OutroScene", After(output, "press Next Level"));
-            string[] progress = File.ReadAllLines(Path.Combine(data, "LevelSettings.txt"));
+            string file = Path.Combine(data, "LevelSettings.txt");
+            string[] progress = File.ReadAllLines(file);
             Assert.StartsWith("0|1|3|1|0|", progress[0]);
-            Assert.StartsWith("1|1|3|1|0|", progress[1]);
-            Assert.Equal("10|0", File.ReadAllLines(Path.Combine(data, "Wallet.txt"))[0]);
+            Assert.StartsWith("1|0|0|0|0|", progress[1]);
+            Assert.Equal("5|0", File.ReadAllLines(Path.Combine(data, "Wallet.txt"))[0]);
+
+            // Level 4, unlocked as a player's progress would, is the last: Next Level opens the outro.
+            File.WriteAllText(file, File.ReadAllText(file).Replace("3|0|0|0|1|", "3|0|0|0|0|"));
+            output = Play(ToMenu + "scene LevelSelectionScene\nwait 0.2\ndrag 900 600 700 600\nclick 945 346\nwait 0.2\npress Start\nwait 0.2\ngui\nkey E\npress Next Level\n", data);
+            Assert.Contains("\"LEVEL 4\"", After(output, "gui"));
+            Assert.Contains("== scene OutroScene", After(output, "press Next Level"));
+            Assert.StartsWith("3|1|3|1|0|", File.ReadAllLines(file)[3]);
         }
 
         [Fact]

@@ -265,7 +265,7 @@ namespace Tests
             File.WriteAllText(file, "0|9|3|1|0|0|0|0\n");
             LevelManager.Levels[0].IsLocked = true;
             LevelManager.LoadSettings();
-            Assert.Equal(2, File.ReadAllLines(file).Length);
+            Assert.Equal(4, File.ReadAllLines(file).Length);
             Assert.False(LevelManager.Levels[0].IsLocked);
 
             LevelManager.Levels[1].Score = 2;
@@ -274,10 +274,10 @@ namespace Tests
             LevelManager.LoadSettings();
             Assert.Equal(2, LevelManager.Levels[1].Score);
 
-            LevelManager.CurrentLevel = LevelManager.Levels[1];
+            LevelManager.CurrentLevel = LevelManager.Levels[3];
             Assert.Null(LevelManager.NextLevel);
             Assert.Null(LevelManager.SwitchToNextLevel());
-            Assert.Same(LevelManager.Levels[1], LevelManager.CurrentLevel);
+            Assert.Same(LevelManager.Levels[3], LevelManager.CurrentLevel);
         }
 
         [Fact]

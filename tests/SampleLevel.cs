@@ -5,7 +5,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Writes 001_DefendersOfTheForest/Resources/Levels/sample.bytes, the game's level file: two
+    /// Writes 001_DefendersOfTheForest/Resources/Levels/sample.bytes, the game's level file: four
     /// levels on an 8x8 map whose road bends from the spawn (0,3) to the base (7,5).
     /// </summary>
     public class SampleLevel
@@ -44,7 +44,9 @@ namespace Tests
         {
             LevelFileWriter.Write(path,
                 Make("forest1", 0, new byte[] { 1, 2 }, new byte[] { 3, 4 }),
-                Make("forest2", 1, new byte[] { 5, 6, 7 }, new byte[] { 8 }));
+                Make("forest2", 1, new byte[] { 5, 6, 7 }, new byte[] { 8 }),
+                Make("forest3", 2, new byte[] { 1, 3, 5 }, new byte[] { 2, 4 }),
+                Make("forest4", 3, new byte[] { 6, 7 }, new byte[] { 8, 8 }));
         }
 
         // Set WRITE_SAMPLE_LEVEL=1 to write the file anew after a change here.

@@ -69,7 +69,7 @@ namespace Tests
         public void O2LostAtTheBaseGivesTheScoreBandAndGameOverAtZero(int enemiesAtBase, int score)
         {
             GameController level = Play();
-            EnemyController enemy = Enemy("ljWithAxePrefab", new Vector3(-35, 0, -5));
+            EnemyController enemy = Enemy("woodCutterMachinePrefab", new Vector3(-35, 0, -5));
             for (int i = 0; i < enemiesAtBase; i++) level.OnEnemyAttacked2Base(enemy);
             Assert.Equal(20 - 5 * enemiesAtBase, level.O2);
             Assert.Equal(enemiesAtBase == 4, level.IsGameOvar);

@@ -365,6 +365,7 @@ namespace Fenledex.DefendersOfTheForest
 					break;
 				case EnemyTypes.E_LumberJackWithChainSaw:
 				case EnemyTypes.E_LumberJackWithChainSawAndHelmet:
+				case EnemyTypes.E_WoodCutterMachine:
 					soundName += "Chainsaw";
 					break;
 				case EnemyTypes.E_LumberJackWithSaw:

@@ -87,9 +87,11 @@ namespace Tests
         [Fact]
         public void G6ASeedPlantsATreeOnAFreeCellAndTreesProduceSeeds()
         {
-            string output = Play(ToFirstLevel + "cell 4 1\ngui\npress seed\nobjects\ngui\nwait 8\ngui\n");
+            string output = Play(ToFirstLevel + "cell 4 1\ngui\npress seed\nobjects\ngui\nwait 8\ngui\ndrag 640 300 640 719\nobjects\n");
             Assert.Contains("Button (647, 513, 60x60) \"\" [seed]", After(output, "cell 4 1"));
-            Assert.Contains("Tree(Clone) (5.0, 0.0, -25.0)", After(output, "objects"));
+            Assert.Contains("Tree(Clone) (5.0, 0.0, -25.0)", output.Split("> objects")[1]);
+            // Over the sky no cell is picked: the highlighter stands off the board, at cell (-1, -1).
+            Assert.Contains("GridHighlighterPrefab(Clone) (-45.0, 1.0, -45.0)", After(output, "objects"));
             Assert.Contains("\"2\" [seed]", output.Split("> gui")[2]);
             Assert.Contains("\"3\" [seed]", After(output, "gui"));
         }
@@ -125,6 +127,8 @@ namespace Tests
             string later = output.Split("> objects")[2];
             Assert.DoesNotContain("ljWith", later);
             Assert.Contains("\"10\"", later);
+            // The shake of the second hit ends with the camera back where it was.
+            Assert.Contains("Main Camera (0.0, 80.0, -60.0)", later);
             Assert.Contains("\"1 of 2\"", later);
             string end = After(output, "gui");
             Assert.Contains("GAME OVER", end);
@@ -172,15 +176,19 @@ namespace Tests
         public void G11ZoomPanPauseSpeedAndTheMenuWithSettingsRestartAndMainMenu()
         {
             string data = NewDataFolder();
-            string output = Play(ToFirstLevel + "wheel 3\nobjects\nwheel 30\nobjects\nrdrag 600 300 700 300\nobjects\npress pause\nwait 0.1\ngui\npress speedUp\nwait 0.1\ngui\nkey Escape\ngui\npress cancelicon\n" +
+            string output = Play(ToFirstLevel + "wheel 3\nobjects\nwheel 30\nobjects\nrdrag 600 300 700 300\nobjects\npress pause\nwait 0.1\ngui\npress speedUp\nwait 0.1\ngui\n" +
+                "cell 4 1\npress Gear\nwait 0.1\ngui\npress Resume\nkey Escape\ngui\npress cancelicon\n" +
                 "press Resume\nwait 1\nkey Escape\npress Restart Level\nwait 0.1\npress Start\nwait 1\nkey Escape\npress Back To Main Menu\n", data);
             string[] objects = output.Split("> objects");
             Assert.Contains("Main Camera (0.0, 80.0, -60.0) fov 63\n", objects[1]);
             Assert.Contains("Main Camera (0.0, 80.0, -60.0) fov 63\n", objects[2]);
-            Assert.DoesNotContain("Main Camera (0.0, 80.0, -60.0)", objects[3]);
+            Assert.Contains("Main Camera (500.0, 80.0, -60.0) fov 63\n", objects[3]);
             Assert.Contains("[play]", output.Split("> gui")[1]);
             Assert.Contains("[normalSpeed]", output.Split("> gui")[2]);
+            // The gear's menu closes the seed button, so nothing is planted through the menu.
             Assert.Contains("PAUSE MENU", output.Split("> gui")[3]);
+            Assert.DoesNotContain("[seed]", output.Split("> gui")[3]);
+            Assert.Contains("PAUSE MENU", output.Split("> gui")[4]);
             Assert.Equal(new[] { "Sound=True", "music =False" }, File.ReadAllLines(Path.Combine(data, "Options.txt")));
             Assert.Contains("== scene LevelLoadingScene", After(output, "press Restart Level"));
             Assert.Contains("== scene MainMenuScene", After(output, "press Back To Main Menu"));

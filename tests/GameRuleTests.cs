@@ -65,6 +65,7 @@ namespace Tests
         [InlineData(0, 3)]
         [InlineData(1, 2)]
         [InlineData(2, 1)]
+        [InlineData(3, 1)]
         [InlineData(4, 0)]
         public void O2LostAtTheBaseGivesTheScoreBandAndGameOverAtZero(int enemiesAtBase, int score)
         {
@@ -145,10 +146,13 @@ namespace Tests
             Assert.Equal(10, enemy.Stats.Hp);
             Assert.False(enemy.IsInvoking("DoDOT"));
 
+            // Slows stack, the fourth would go below 0 and is refused, and removing them all gives
+            // the walk its speed back.
             Animator walk = enemy.GetComponent<Animator>();
-            int slow = enemy.ApplySlow(0.3f);
-            Assert.Equal(0.7f, walk.speed, 3);
-            enemy.RemoveSlow(slow);
+            var slows = new List<int>();
+            for (int i = 0; i < 4; i++) slows.Add(enemy.ApplySlow(0.3f));
+            Assert.Equal(0.1f, walk.speed, 3);
+            foreach (int slow in slows) enemy.RemoveSlow(slow);
             Assert.Equal(1f, walk.speed, 3);
         }
 

@@ -92,6 +92,7 @@ namespace UnityEngine
         {
             Time.deltaTime = realSeconds * Time.timeScale;
             Time.time += Time.deltaTime;
+            Time.frameCount++;
             for (List<Behaviour> fresh; (fresh = Live<Behaviour>().Where(b => !b.started).ToList()).Count > 0;)
                 foreach (Behaviour b in fresh) { b.started = true; Call(b, "Start"); }
             Physics.Triggers();
@@ -181,6 +182,7 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
+        public static int frameCount { get; internal set; }
         public static float timeScale = 1;
     }
 

@@ -161,10 +161,14 @@ namespace Fenledex.DefendersOfTheForest
             int id = ++lastSlowId;
             slowEffects.Add(id, amount);
 
-            // to prevent negative speed.
+            // to prevent negative speed; a refused slow is kept as 0, so removing it adds nothing.
             if (anim.speed - amount >= 0)
             {
-                anim.speed = info.Speed - amount;
+                anim.speed -= amount;
+            }
+            else
+            {
+                slowEffects[id] = 0;
             }
 
             return id;

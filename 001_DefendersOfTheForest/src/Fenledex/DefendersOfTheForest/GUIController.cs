@@ -49,6 +49,7 @@ namespace Fenledex.DefendersOfTheForest
         private GameController game;
         private float currentZoom;
         private Vector3 previousPan;
+        private int lastPanFrame;
 
         private Rect pauseMenuArea;
         private Rect resumeButtonArea;
@@ -66,8 +67,9 @@ namespace Fenledex.DefendersOfTheForest
         {
             get { return isMenuOn; }
             // Setting this dims the directional light to half while the menu is open and restores
-            // it to full on close. It also pauses or resumes the game, so closing the menu sets
-            // the time scale back to the default speed even if speed-up was active.
+            // it to full on close; opening also closes the tile menu, however the menu is opened.
+            // It pauses or resumes the game, so closing the menu sets the time scale back to the
+            // default speed and turns speed-up off.
             set
             {
                 isMenuOn = value;
@@ -75,10 +77,12 @@ namespace Fenledex.DefendersOfTheForest
                 if (isMenuOn)
                 {
                     GameObject.Find("Directional light").GetComponent<Light>().intensity = 0.5f;
+                    world.SetTileGUIEnabled(false);
                 }
                 else
                 {
                     GameObject.Find("Directional light").GetComponent<Light>().intensity = 1f;
+                    speedUp = 0;
                 }
                 game.IsPaused = isMenuOn;
                 game.IsOnMenus = isMenuOn;
@@ -164,6 +168,10 @@ namespace Fenledex.DefendersOfTheForest
             if (MenuOn || game.IsLevelFinished) return;
 
             Vector3 currPan = new Vector3(e.Direction.x, 0f, e.Direction.y);
+            // A pan event that does not follow one of the frame before starts a new drag, which
+            // moves from where it is pressed.
+            if (Time.frameCount != lastPanFrame + 1) previousPan = currPan;
+            lastPanFrame = Time.frameCount;
             Vector3 dif = currPan - previousPan;
 
             // Turns the pan delta by the camera's yaw only, so dragging moves along the ground
@@ -171,9 +179,7 @@ namespace Fenledex.DefendersOfTheForest
             Vector3 move = Quaternion.Euler(0f, cam.transform.rotation.eulerAngles.y, 0f) * dif * camPanSpeed;
             cam.transform.Translate(move, Space.World);
 
-            // Pan works on deltas, so the previous position must be stored every frame. Nothing
-            // here resets it between gestures, so the first frame of a new drag moves by the
-            // distance from where the last drag ended.
+            // Pan works on deltas, so the previous position must be stored every frame.
             previousPan = currPan;
         }
 

@@ -256,15 +256,15 @@ namespace Fenledex.DefendersOfTheForest
 		public void EnableMusic(bool yea)
 		{
 			// Picks one of three tracks at random, inGameMusic0 to inGameMusic2, since Range's int
-			// maximum is exclusive. In every other case, including music being on and already
-			// playing, the player is stopped.
+			// maximum is exclusive. Music already playing goes on; with music off or not wanted,
+			// the player is stopped.
 			if (yea && HedeSettings.Music && !player.isPlaying)
 			{
 				int index = UnityEngine.Random.Range(0, 3);
 				string str = "inGameMusic" + index.ToString();
 				player.PlayOneShot(SoundPlayer.Sounds[str]);
 			}
-			else
+			else if (!yea || !HedeSettings.Music)
 			{
 				player.Stop();
 			}
@@ -377,15 +377,15 @@ namespace Fenledex.DefendersOfTheForest
 			world.PlaySound(soundName);
 
 			firstTime = Time.time;
-			campos = Camera.main.transform.position;
 			Handheld.Vibrate();
 			// Gives the light an orange tint while the shake runs. Shake puts the original colour
 			// back.
 			GameObject.Find("Directional light").light.color = new Color(0.828f, 0.507f, 0.101f);
-			// Repeated hits during a shake only extend it, through firstTime and campos, instead
-			// of stacking a second repeating invoke.
+			// Repeated hits during a shake only extend it, through firstTime, instead of stacking a
+			// second repeating invoke or saving the shaken camera as its rest position.
 			if (!IsInvoking("Shake"))
 			{
+				campos = Camera.main.transform.position;
 				InvokeRepeating("Shake", 0, 0.1f);
 
 			}
@@ -432,7 +432,7 @@ namespace Fenledex.DefendersOfTheForest
 			Time.timeScale = 0;
 			int score = 0;
 			// Score bands use thirds of the maximum O2. With a maximum of 30, no O2 left scores 0,
-			// full O2 scores 3 and 10 to 19 scores 1. Any other value scores 2, including below 10.
+			// full O2 scores 3, 1 to 19 scores 1 and 20 to 29 scores 2.
 			float s = FinalO2 / 3.0f;
 			if (o2 == 0)
 			{
@@ -442,7 +442,7 @@ namespace Fenledex.DefendersOfTheForest
 			{
 				score = 3;
 			}
-			else if ((o2 < s * 2) && (o2 >= s))
+			else if (o2 < s * 2)
 			{
 				score = 1;
 			}

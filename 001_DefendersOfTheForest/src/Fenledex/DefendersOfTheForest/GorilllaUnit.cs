@@ -173,31 +173,31 @@ namespace Fenledex.DefendersOfTheForest
 		// Update is called once per frame
 		void Update ()
 		{
-			// Moves only while not nearTarget, so the nested nearTarget check below is always
-			// false.
+			// Moves only while not nearTarget; the near target status below is updated every
+			// frame.
 			if(!nearTarget)
 			{
 				TurnToTarget();
 				transform.position = Vector3.MoveTowards(transform.position, TargetPos, Time.deltaTime*50.0f);
-				// if it sees something
-				if(enemyVisible)
+			}
+			// if it sees something
+			if(enemyVisible)
+			{
+				// if it is updating near target status 
+				if(nearTarget)
 				{
-					// if it is updating near target status 
-					if(nearTarget)
-					{
-						if(DistanceToTarget > attackDistance)
-						{
-							nearTarget = false;
-						}
-					}
-					else if(DistanceToTarget < attackDistance)
-					{
-						nearTarget = true;
-					}
-					else
+					if(DistanceToTarget > attackDistance)
 					{
 						nearTarget = false;
 					}
+				}
+				else if(DistanceToTarget < attackDistance)
+				{
+					nearTarget = true;
+				}
+				else
+				{
+					nearTarget = false;
 				}
 			}
 		}

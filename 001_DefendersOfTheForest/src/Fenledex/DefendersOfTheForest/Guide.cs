@@ -170,7 +170,7 @@ namespace Fenledex.DefendersOfTheForest{
 			GUI.skin.label.wordWrap = true;
 			GUI.skin.label.fontSize = 17;
 			GUI.Box(Tools.GetUIRect(23, 13, 30, 12), "Story");
-			scrollPosition = GUI.BeginScrollView(r, scrollPosition, new Rect(0,0,0,r.height));
+			scrollPosition = GUI.BeginScrollView(r, scrollPosition, new Rect(0,0,0,r.height*2));
 			mySkin.label.alignment = TextAnchor.UpperLeft;
 			GUI.Label(new Rect(0,5,r.width,r.height*2), storyText);
 			GUI.EndScrollView ();
@@ -196,10 +196,10 @@ namespace Fenledex.DefendersOfTheForest{
 				
 				//End of file when line is null
 				if(line == null){break;}
-				//Skip empty lines
-				if(line.Length == 0){continue;}
+				//Skip empty or blank lines
+				if(line.Trim().Length == 0){continue;}
 				//Skip comments started with //
-				if(line.Substring(0,2) == "//"){continue;}
+				if(line.StartsWith("//")){continue;}
 				//Trim anywhite space characters
 				line = line.Trim();
 				//[name] lines start a new unit entry, other lines are appended to it

@@ -149,6 +149,8 @@ namespace Fenledex.DefendersOfTheForest
         }
         public Vector3 SpaceToGrid(Vector3 pt)
         {
+            // The miss marker of ScreenToSpace stays as it is and names no cell of the grid.
+            if (pt == Vector3.one * -1) return pt;
 
             // Shifts the centred world origin to the grid's corner before dividing. Example: 20
             // cells of size 10 shift by 100, so world x = -95 becomes 5 and cell 0.

@@ -147,6 +147,12 @@ namespace Fenledex.DefendersOfTheForest
 		{
 			this.currentUpgradeLevel++;
 			this.SetProperties();
+			// A monkey that is shooting starts again, so the new interval applies at once.
+			if (!this.IsIdle)
+			{
+				this.IsIdle = true;
+				this.IsIdle = false;
+			}
 		}
 
 		public void Sleep()
@@ -219,8 +225,7 @@ namespace Fenledex.DefendersOfTheForest
 					// which would double the fire rate.
 					if (this.IsIdle)
 					{
-						// Interval is read once here, so a change to attackSpeed after an upgrade
-						// applies only after the next stop and start.
+						// Interval is read once here; Upgrade stops and starts the shooting.
 						this.InvokeRepeating("Shoot", 0, this.attackSpeed);
 					}
 				}

@@ -328,7 +328,7 @@ namespace Fenledex.DefendersOfTheForest
                         }
                         
                         if(GUI.Button(new Rect(nameLab.x + nameLab.width + yPlus*53 + 45, nameLab.y, 120f, 48f), new GUIContent(goody.Prices[goody.Amount].ToString(), coinsTex), mySkin.customStyles[23])){
-                            audio.PlayOneShot(SoundPlayer.Sounds["click"]);
+                            if(HedeSettings.Sound) audio.PlayOneShot(SoundPlayer.Sounds["click"]);
                             removeGoody = goody; 
                         }
                     }

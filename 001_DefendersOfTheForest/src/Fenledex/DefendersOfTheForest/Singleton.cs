@@ -20,6 +20,7 @@ namespace Fenledex.DefendersOfTheForest
             HedeSettings.SettingsChangedEvent += SettingsChanged;
 
 			if(instance != null && instance != this){
+				HedeSettings.SettingsChangedEvent -= SettingsChanged;
 				Destroy(this.gameObject);
 			}
 			else{

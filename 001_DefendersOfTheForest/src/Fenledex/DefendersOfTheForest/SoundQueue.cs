@@ -27,7 +27,7 @@ namespace Fenledex.DefendersOfTheForest {
 			
             // Kept for the next call's check.
             source = src;
-            source.PlayOneShot(SoundPlayer.Sounds["enemy_hit00"]);
+            source.PlayOneShot(SoundPlayer.Sounds[sound]);
         }
 
         AudioSource source = null;

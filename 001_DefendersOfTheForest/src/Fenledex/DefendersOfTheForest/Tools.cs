@@ -84,7 +84,7 @@ namespace Fenledex.DefendersOfTheForest
 
         public static Rect ApplyOffset(Rect r, RectOffset o)
         {
-            return new Rect(r.x + o.left, r.y + o.top, r.width - o.right, r.height - o.bottom);
+            return new Rect(r.x + o.left, r.y + o.top, r.width - o.left - o.right, r.height - o.top - o.bottom);
         }
 
 		

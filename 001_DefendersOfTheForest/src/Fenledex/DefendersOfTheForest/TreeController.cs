@@ -264,11 +264,11 @@ namespace Fenledex.DefendersOfTheForest
 				Upgrade();
 			}
 			
-			bool buttonClick = GUI.Button(new Rect( offset.x + guiPos.x + 15 ,offset.y+Screen.height - guiPos.y + 7,64 ,64) ,
+			bool buttonClick = GUI.Button(new Rect( offset.x + guiPos.x + 15 ,Screen.height - (offset.y + guiPos.y) + 7,64 ,64) ,
 			                              ResourceManager.AnimalIcons[unit.UnitType]);
 			
 			// The destroy overlay is drawn over the animal icon that acts as the send-away button.
-			GUI.DrawTexture(new Rect( offset.x + guiPos.x + 15 ,offset.y+Screen.height - guiPos.y + 7,64,64) , destroyTex);
+			GUI.DrawTexture(new Rect( offset.x + guiPos.x + 15 ,Screen.height - (offset.y + guiPos.y) + 7,64,64) , destroyTex);
 			if(buttonClick)
 			{
 				// Block here if already paused

@@ -65,6 +65,8 @@ namespace Tests
                 Assert.Equal(Color.Lime.ToArgb(), tex.GetPixel(768, 768).ToArgb());
                 Assert.Equal(0, tex.GetPixel(768, 256).A);
             }
+            // Called again, the tiles are read anew, and a texture that cannot be saved fails the call.
+            Assert.Throws<DirectoryNotFoundException>(() => ImageGenerator.GenerateImages(tiles, Path.Combine(dir, "missing")));
         }
 
         [Fact]

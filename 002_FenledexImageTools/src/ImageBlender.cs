@@ -15,10 +15,10 @@ namespace Fenledex.ImageTools
 		/// </summary>
 		public static byte[] CreateBitmap(int w, int h)
 		{
-			Bitmap img = new Bitmap(w, h, PixelFormat.Format32bppArgb);
-			MemoryStream ms = new MemoryStream();
+			using Bitmap img = new Bitmap(w, h, PixelFormat.Format32bppArgb);
+			using MemoryStream ms = new MemoryStream();
 			img.Save(ms, ImageFormat.Bmp);
-			return ms.GetBuffer();
+			return ms.ToArray();
 		}
 
 		/// <summary>
@@ -28,22 +28,22 @@ namespace Fenledex.ImageTools
 		public static byte[] Blend(byte[] img1Raw,byte[] img2Raw)
 		{
             
-            MemoryStream mem_img1 = new MemoryStream(img1Raw);
-            Bitmap sour_img1 = new Bitmap(mem_img1);
-            MemoryStream mem_img2 = new MemoryStream(img2Raw);
-            Bitmap sour_img2 = new Bitmap(mem_img2);
+            using MemoryStream mem_img1 = new MemoryStream(img1Raw);
+            using Bitmap sour_img1 = new Bitmap(mem_img1);
+            using MemoryStream mem_img2 = new MemoryStream(img2Raw);
+            using Bitmap sour_img2 = new Bitmap(mem_img2);
 
          
-            Bitmap result = new Bitmap(sour_img1.Width, sour_img1.Height, PixelFormat.Format32bppArgb);
+            using Bitmap result = new Bitmap(sour_img1.Width, sour_img1.Height, PixelFormat.Format32bppArgb);
 
            
-            Graphics g = Graphics.FromImage(result);
+            using Graphics g = Graphics.FromImage(result);
             // Draw order matters: the second image's opaque pixels cover the first.
             g.DrawImage(sour_img1, Point.Empty);
             g.DrawImage(sour_img2, Point.Empty);
-            MemoryStream ms = new MemoryStream();
+            using MemoryStream ms = new MemoryStream();
             result.Save(ms, ImageFormat.Png);
-            return ms.GetBuffer();
+            return ms.ToArray();
 		}
 
 		/// <summary>
@@ -53,16 +53,16 @@ namespace Fenledex.ImageTools
 		public static byte[] Blend(byte[] canvasRaw, byte[] sourceRaw, int destinationX,int destinationY,int destinationW,int destinationH)
 		{
 
-            MemoryStream mem_img1 = new MemoryStream(canvasRaw);
-            Bitmap canvas = new Bitmap(mem_img1);
-            MemoryStream mem_img2 = new MemoryStream(sourceRaw);
-            Bitmap sour_img2 = new Bitmap(mem_img2);
+            using MemoryStream mem_img1 = new MemoryStream(canvasRaw);
+            using Bitmap canvas = new Bitmap(mem_img1);
+            using MemoryStream mem_img2 = new MemoryStream(sourceRaw);
+            using Bitmap sour_img2 = new Bitmap(mem_img2);
             
-            Graphics g = Graphics.FromImage(canvas);
+            using Graphics g = Graphics.FromImage(canvas);
             g.DrawImage(sour_img2, destinationX,destinationY,destinationW,destinationH);
-            MemoryStream ms = new MemoryStream();
+            using MemoryStream ms = new MemoryStream();
             canvas.Save(ms, ImageFormat.Png);
-            return ms.GetBuffer();
+            return ms.ToArray();
 		}
 	}
 }

@@ -16,8 +16,8 @@ namespace Fenledex.ImageTools
         /// </summary>
         private static Dictionary<int, Level> allLevels = new Dictionary<int, Level>();
         /// <summary>
-        /// Keys are tile file names without extension. Calling GenerateImages twice without
-        /// clearing this throws on a duplicate key.
+        /// Keys are tile file names without extension. Each GenerateImages call disposes and
+        /// clears the tiles of the call before.
         /// </summary>
         private static Dictionary<string, Bitmap> tilesMap = new Dictionary<string, Bitmap>();
 
@@ -193,7 +193,8 @@ namespace Fenledex.ImageTools
         {
             
             string[] fileNames = Directory.GetFiles(tilesPath);
-
+            foreach (Bitmap old in tilesMap.Values) old.Dispose();
+            tilesMap.Clear();
 
             foreach (string fName in fileNames)
             {
@@ -219,8 +220,8 @@ namespace Fenledex.ImageTools
                 // 1024/16 = 64 px per cell, and a 10-wide grid gives 102.4 px. A grid dimension of
                 // 0 gives an infinite size.
                 SizeF cellSizePixels = new SizeF(((float)displaySize.Width / map.GridWidth), ((float)displaySize.Height / map.GridHeight));
-                Bitmap oneTexture = new Bitmap(displaySize.Width, displaySize.Height,PixelFormat.Format32bppArgb);
-                Graphics canvas = Graphics.FromImage(oneTexture);
+                using Bitmap oneTexture = new Bitmap(displaySize.Width, displaySize.Height,PixelFormat.Format32bppArgb);
+                using Graphics canvas = Graphics.FromImage(oneTexture);
                 List<int> flattUnitTypeIDs = new List<int>();
                 // Tiles whose type number equals one of these enum values (0, 3, 4, 5) are not
                 // drawn.
@@ -265,7 +266,7 @@ namespace Fenledex.ImageTools
                             #endregion
                         }
                     }
-                // A failed save is swallowed, and the loop goes on with the next level.
+                // A failed save is passed on to the caller, and no later level is written.
                 try
                 {
                     oneTexture.Save(targetImgName);
@@ -273,7 +274,7 @@ namespace Fenledex.ImageTools
                 catch (Exception ex)
                 {
                     string a = ex.Message;
-
+                    throw;
 
                 }
             }

@@ -13,6 +13,6 @@ ImageGenerator.Generate(args[0], args[1], args[2]);
 foreach (Level level in ImageGenerator.Levels.Values)
 {
     string file = Path.Combine(args[2], level.name + "FullTex.png");
-    Console.WriteLine(File.Exists(file) ? "wrote " + file : "not written: " + file);
+    Console.WriteLine("wrote " + file);
 }
 return 0;

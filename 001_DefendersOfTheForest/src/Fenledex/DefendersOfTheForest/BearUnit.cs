@@ -156,7 +156,7 @@ namespace Fenledex.DefendersOfTheForest
 			damage = (int)level.upgradeLevels[currentUpgradeLevel][UnitType][UnitPropertyTypes.UP_Damage];
 			range = (int)level.upgradeLevels[currentUpgradeLevel][UnitType][UnitPropertyTypes.UP_Range];
 			armorPen = (int)level.upgradeLevels[currentUpgradeLevel][UnitType][UnitPropertyTypes.UP_ArmorPen];
-			attackSpeed = (float)level.upgradeLevels[currentUpgradeLevel][UnitType][UnitPropertyTypes.UP_AttackSpeed];
+			attackSpeed = level.upgradeLevels[currentUpgradeLevel][UnitType][UnitPropertyTypes.UP_AttackSpeed];
 			
 			float uDamage = CurrencyManager.Current.GetTotalStats(Level.UnitNames[UnitType], "Damage");
 			damage += (int) uDamage ;

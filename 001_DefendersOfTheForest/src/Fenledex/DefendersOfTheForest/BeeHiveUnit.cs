@@ -106,9 +106,9 @@ namespace Fenledex.DefendersOfTheForest
 		/// <summary>
 		/// The IsInvoking check stops repeated in-range events from stacking several damage timers.
 		/// </summary>
-		void EnableDamage( bool yea)
+		void EnableDamage( bool enable)
 		{
-			if(yea)
+			if(enable)
 			{
 				if( ! IsInvoking( "DoAreaDamage" ))
 				{

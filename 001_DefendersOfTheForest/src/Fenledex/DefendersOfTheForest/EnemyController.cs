@@ -331,9 +331,7 @@ namespace Fenledex.DefendersOfTheForest
             }
 
             hopeDene.GetComponent<hopeDenemeController>().SetHope(info.Hope);
-           
-            int hope2 = info.Hope;
-            hopeDene.GetComponent<hopeDenemeController>().a = hope2;
+            hopeDene.GetComponent<hopeDenemeController>().amount = info.Hope;
         }
 
         private void DropCoinMaybe()
@@ -381,7 +379,7 @@ namespace Fenledex.DefendersOfTheForest
             {
                 GameObject tDmgTex = Instantiate(dmgTex,transform.position, Quaternion.identity) as GameObject;
                 info.Hp -= tDamage;
-                tDmgTex.GetComponent<dmgTexController>().a = tDamage;
+                tDmgTex.GetComponent<dmgTexController>().amount = tDamage;
                 ShowHit(); 
                 if (info.Hp <= 0)
                 {

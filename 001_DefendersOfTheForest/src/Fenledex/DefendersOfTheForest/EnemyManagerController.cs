@@ -129,11 +129,6 @@ namespace Fenledex.DefendersOfTheForest
             // the next spawn is scheduled.
             spawnedEnemies.Clear();
             List<EnemyTypes> nextWave = level.Waves[currentWave];
-            List<int> listSize = new List<int>();
-            for (int j = 0; j < nextWave.Count; j++)
-            {
-                listSize.Add((int)nextWave[j]);
-            }
             for (int i = 0; i < nextWave.Count; i++)
             {
                 // Enemies are lined up five units apart behind the spawn point so they do not

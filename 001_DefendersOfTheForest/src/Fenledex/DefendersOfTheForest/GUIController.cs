@@ -145,13 +145,13 @@ namespace Fenledex.DefendersOfTheForest
             // fixed behind those screens.
             if (MenuOn || game.IsLevelFinished) return;
 
-            float f = currentZoom + e.Value * camZoom;
+            float zoom = currentZoom + e.Value * camZoom;
             // Both bounds are exclusive, so a step that would land on 30 or 80, or past them, is
             // dropped entirely instead of clamped. From 60 with camZoom 1, a value of 25 gives 85
             // and the zoom stays at 60.
-            if (f < maxZoom && f > minZoom)
+            if (zoom < maxZoom && zoom > minZoom)
             {
-                currentZoom = f;
+                currentZoom = zoom;
                 cam.fieldOfView = currentZoom;
             }
 
@@ -253,9 +253,9 @@ namespace Fenledex.DefendersOfTheForest
 
             // The button draws the gear through its style, and the texture is drawn again on top
             // of the same rect.
-            bool yea = GUI.Button(settingsButtonArea, settingsButtonTexture, mySkin.customStyles[29]);
+            bool settingsPressed = GUI.Button(settingsButtonArea, settingsButtonTexture, mySkin.customStyles[29]);
             GUI.DrawTexture(settingsButtonArea, settingsButtonTexture);
-            if (yea)
+            if (settingsPressed)
                 MenuOn = true;
 
             GUI.skin = mySkin;
@@ -270,9 +270,9 @@ namespace Fenledex.DefendersOfTheForest
             GUI.Box(seedArea, new GUIContent(game.Seeds.ToString(), seedTexture), mySkin.customStyles[0]);
 
             int index = game.IsPaused ? 1 : 0;
-            bool bla = GUI.Button(pauseButtonArea, string.Empty, mySkin.customStyles[10]);
+            bool pausePressed = GUI.Button(pauseButtonArea, string.Empty, mySkin.customStyles[10]);
             GUI.DrawTexture(pauseButtonArea, pauseTexture[index]);
-            if (bla)
+            if (pausePressed)
             {
                 // Setting IsPaused to false always restores the default speed. When speed-up is
                 // on, the time scale is set again afterwards to keep fast play.
@@ -283,9 +283,9 @@ namespace Fenledex.DefendersOfTheForest
                 }
             }
 
-            bool bla2 = GUI.Button(speedButtonArea, string.Empty, mySkin.customStyles[10]);
+            bool speedPressed = GUI.Button(speedButtonArea, string.Empty, mySkin.customStyles[10]);
             GUI.DrawTexture(speedButtonArea, speedTexture[speedUp]);
-            if (bla2)
+            if (speedPressed)
             {
                 // Pressing speed while paused also unpauses, so one tap resumes play.
                 if (game.IsPaused)

@@ -253,18 +253,17 @@ namespace Fenledex.DefendersOfTheForest
 			HedeSettings.SettingsChangedEvent -= OnSettingsChanged;
 		}
 
-		public void EnableMusic(bool yea)
+		public void EnableMusic(bool enable)
 		{
 			// Picks one of three tracks at random, inGameMusic0 to inGameMusic2, since Range's int
 			// maximum is exclusive. Music already playing goes on; with music off or not wanted,
 			// the player is stopped.
-			if (yea && HedeSettings.Music && !player.isPlaying)
+			if (enable && HedeSettings.Music && !player.isPlaying)
 			{
 				int index = UnityEngine.Random.Range(0, 3);
-				string str = "inGameMusic" + index.ToString();
-				player.PlayOneShot(SoundPlayer.Sounds[str]);
+				player.PlayOneShot(SoundPlayer.Sounds["inGameMusic" + index.ToString()]);
 			}
-			else if (!yea || !HedeSettings.Music)
+			else if (!enable || !HedeSettings.Music)
 			{
 				player.Stop();
 			}
@@ -433,7 +432,7 @@ namespace Fenledex.DefendersOfTheForest
 			int score = 0;
 			// Score bands use thirds of the maximum O2. With a maximum of 30, no O2 left scores 0,
 			// full O2 scores 3, 1 to 19 scores 1 and 20 to 29 scores 2.
-			float s = FinalO2 / 3.0f;
+			float oneThird = FinalO2 / 3.0f;
 			if (o2 == 0)
 			{
 				score = 0;
@@ -442,7 +441,7 @@ namespace Fenledex.DefendersOfTheForest
 			{
 				score = 3;
 			}
-			else if (o2 < s * 2)
+			else if (o2 < oneThird * 2)
 			{
 				score = 1;
 			}

@@ -186,13 +186,13 @@ namespace Fenledex.DefendersOfTheForest{
 		private void LoadUnitInfo(){
 			TextAsset unitsFile = ((TextAsset)Resources.Load("Settings/Units"));
 			byte[] txtBytes = unitsFile.bytes;
-			TextReader tmpReader = new StreamReader(new MemoryStream(txtBytes));
+			TextReader reader = new StreamReader(new MemoryStream(txtBytes));
 			string line;
-			string valName = string.Empty;
+			string unitName = string.Empty;
 			
 			while(true){
 				//Read a line
-				line = tmpReader.ReadLine();
+				line = reader.ReadLine();
 				
 				//End of file when line is null
 				if(line == null){break;}
@@ -204,13 +204,13 @@ namespace Fenledex.DefendersOfTheForest{
 				line = line.Trim();
 				//[name] lines start a new unit entry, other lines are appended to it
 				if(line[0] == '[' && line[line.Length-1] == ']'){
-					valName = line.Substring(1,line.Length-2);
-					unitExplanations.Add(valName,string.Empty);
-				}else if(unitExplanations.ContainsKey(valName)){
-					unitExplanations[valName] += (line+"\n");
+					unitName = line.Substring(1,line.Length-2);
+					unitExplanations.Add(unitName,string.Empty);
+				}else if(unitExplanations.ContainsKey(unitName)){
+					unitExplanations[unitName] += (line+"\n");
 				}
 			}
-			tmpReader.Close();
+			reader.Close();
 		}
 		
 		private void ViewUnits(){
@@ -219,7 +219,7 @@ namespace Fenledex.DefendersOfTheForest{
 			Rect r = Tools.GetUIRect(7.5f,11,60,80);
 			
 			int i = 0;
-			float iconYOfsset = 0;
+			float iconYOffset = 0;
 			
 			foreach(string key in unitIconsForGuide.Keys){
 				mySkin.font = font3;
@@ -227,15 +227,15 @@ namespace Fenledex.DefendersOfTheForest{
 				mySkin.customStyles[26].alignment = TextAnchor.MiddleCenter;
 				// Rows are spaced by width/9 plus 50 per index. Example: with a width of 900, row
 				// 2 sits 300 below the offset.
-				GUI.Label(new Rect(Screen.width*0.3f,offset.y+iconYOfsset+(i*Screen.width)/9,Screen.width/6,Screen.width/12),key,mySkin.customStyles[26]);
-				GUI.DrawTexture(new Rect(Screen.width*0.2f,offset.y+iconYOfsset+20+(i*Screen.width)/9,(Screen.width/60)*4,(Screen.width/60)*4),unitIconsForGuide[key]);
+				GUI.Label(new Rect(Screen.width*0.3f,offset.y+iconYOffset+(i*Screen.width)/9,Screen.width/6,Screen.width/12),key,mySkin.customStyles[26]);
+				GUI.DrawTexture(new Rect(Screen.width*0.2f,offset.y+iconYOffset+20+(i*Screen.width)/9,(Screen.width/60)*4,(Screen.width/60)*4),unitIconsForGuide[key]);
 				mySkin.font = font;			
 				mySkin.label.fontSize = 17;
 				mySkin.label.alignment = TextAnchor.UpperLeft;
-				GUI.Label(new Rect((Screen.width*4.5f)/10,offset.y + iconYOfsset +(Screen.width/45)+(i*Screen.width)/9,(Screen.width*0.5f),r.height), unitExplanations[key]);
+				GUI.Label(new Rect((Screen.width*4.5f)/10,offset.y + iconYOffset +(Screen.width/45)+(i*Screen.width)/9,(Screen.width*0.5f),r.height), unitExplanations[key]);
 				
 				i++;
-				iconYOfsset += 50f;
+				iconYOffset += 50f;
 			}
 		}
 	}

@@ -199,9 +199,9 @@ namespace Fenledex.DefendersOfTheForest{
 			List<int> HPlist = new List<int>();
 			
 			for(EnemyTypes i = EnemyTypes.E_LumberJackWithAxe; i != EnemyTypes.E_END; i++){
-				int tmpHP = ((int)this.enemies[i][EnemyPropertyTypes.E_HP]);
-				if(tmpHP > 0){
-					HPlist.Add(tmpHP);
+				int hp = (int)this.enemies[i][EnemyPropertyTypes.E_HP];
+				if(hp > 0){
+					HPlist.Add(hp);
 				}
 			}
 			

@@ -30,11 +30,11 @@ namespace Fenledex.DefendersOfTheForest{
 			// Tips are loaded as tip1, tip2 and so on until the first missing one, up to 100. At
 			// least one must exist, or the random index has nothing to draw.
 			for(int i =0;i<100;i++){
-				Texture2D temp = ((Texture2D)Resources.Load("Textures/Tips/tip"+(i+1)));
-				if(temp == null){
+				Texture2D tip = ((Texture2D)Resources.Load("Textures/Tips/tip"+(i+1)));
+				if(tip == null){
 					break;				
 				}else{
-					tips.Add(temp);
+					tips.Add(tip);
 				}
 			}		
 			// The same index selects both the image and the text, so tipTexts needs at least as
@@ -43,14 +43,14 @@ namespace Fenledex.DefendersOfTheForest{
 			
 			GameObject.Find("Directional light").GetComponent<Light>().intensity = 0.3f;
 			mySkin = ((GUISkin)Resources.Load("GUI/mySkin"));
-			AdMobPlugin temp2 = GameObject.Find("AdMobPlugin").GetComponent<AdMobPlugin>();
+			AdMobPlugin admob = GameObject.Find("AdMobPlugin").GetComponent<AdMobPlugin>();
 			
 			// The ad plugin object must exist in this scene. It is shown or hidden according to
 			// the purchase state.
 			if(CurrencyManager.Current.IsAdsRemoved == false){
-				temp2.Show();
+				admob.Show();
 			}else{
-				temp2.Hide();
+				admob.Hide();
 			}
 			
 			

@@ -102,8 +102,8 @@ namespace Fenledex.DefendersOfTheForest
                     // Each entry is one upgrade level; its position in upgradeLevels is the
                     // upgrade index, and within it a unit type or property repeated in the data
                     // makes Add throw.
-                    int unitCount = br.ReadInt32();
-                    for (int j = 0; j < unitCount; j++)
+                    int upgradeLevelCount = br.ReadInt32();
+                    for (int j = 0; j < upgradeLevelCount; j++)
                     {
                         Dictionary<UnitTypes, Dictionary<UnitPropertyTypes, float>> upgradeLevel = new Dictionary<UnitTypes, Dictionary<UnitPropertyTypes, float>>();
                         int unitTypeCount = br.ReadInt32();
@@ -128,7 +128,7 @@ namespace Fenledex.DefendersOfTheForest
                     int specCount = br.ReadInt32();
                     for (int j = 0; j < specCount; j++)
                     {
-                        level.AllowedAnimals.Add((UnitTypes)(int)br.ReadByte());
+                        level.AllowedAnimals.Add((UnitTypes)br.ReadByte());
                     }
 
                     level.Waves = new List<List<EnemyTypes>>();
@@ -139,15 +139,15 @@ namespace Fenledex.DefendersOfTheForest
                         List<EnemyTypes> wave = new List<EnemyTypes>();
                         for (int j = 0; j < count; j++)
                         {
-                            wave.Add((EnemyTypes)(int)br.ReadByte());
+                            wave.Add((EnemyTypes)br.ReadByte());
                         }
                         level.Waves.Add(wave);
                     }
 
                     
                     level.enemies = new Dictionary<EnemyTypes, Dictionary<EnemyPropertyTypes, float>>();
-                    int enemeyCount = br.ReadInt32();
-                    for (int e = 0; e < enemeyCount; e++)
+                    int enemyCount = br.ReadInt32();
+                    for (int e = 0; e < enemyCount; e++)
                     {
                         EnemyTypes type = (EnemyTypes)br.ReadByte();
                         Dictionary<EnemyPropertyTypes, float> properties = new Dictionary<EnemyPropertyTypes, float>();
@@ -275,18 +275,18 @@ namespace Fenledex.DefendersOfTheForest
                 {
                     Level lvl = null;
                     lvl = Levels[c];
-                    string line1  = c.ToString() + "|";
-                        line1 += lvl.PlayCount.ToString() + "|";
-                        line1 += lvl.Score.ToString() + "|";
-                        line1 += ((lvl.IsFinished) ? "1" : "0") + "|";
-                        line1 += ((lvl.IsLocked) ? "1" : "0") + "|";
-                        line1 += lvl.GainedLastCoins.ToString() + "|";
-                        line1 += lvl.GainedTotalCoins.ToString() + "|";
+                    string line  = c.ToString() + "|";
+                        line += lvl.PlayCount.ToString() + "|";
+                        line += lvl.Score.ToString() + "|";
+                        line += ((lvl.IsFinished) ? "1" : "0") + "|";
+                        line += ((lvl.IsLocked) ? "1" : "0") + "|";
+                        line += lvl.GainedLastCoins.ToString() + "|";
+                        line += lvl.GainedTotalCoins.ToString() + "|";
                         // float.ToString uses the current culture, and float.Parse in LoadSettings
                         // reads with it as well; the file must be read under the culture that
                         // wrote it.
-                        line1 += lvl.TotalPlayDuration.ToString();
-                    writer.WriteLine(line1);
+                        line += lvl.TotalPlayDuration.ToString();
+                    writer.WriteLine(line);
 
 
                 }

@@ -112,7 +112,7 @@ namespace Fenledex.DefendersOfTheForest
                         switch ( type )
                         {
                             //LAYER1 - ROAD
-                            case 2:
+                            case (int)ObjectTypes.OT_Square:
                                 roads.Add(loc);
                                 break;
                             //LAYER4 - LOCATIONS
@@ -154,14 +154,11 @@ namespace Fenledex.DefendersOfTheForest
 
             // Shifts the centred world origin to the grid's corner before dividing. Example: 20
             // cells of size 10 shift by 100, so world x = -95 becomes 5 and cell 0.
-            Vector3 pp = pt + Normalizator;
+            Vector3 fromCorner = pt + Normalizator;
 
 
 
-            Vector3 gridLoc = Tools.IntDiv(pp, CellSize);
-
-            
-            return gridLoc;
+            return Tools.IntDiv(fromCorner, CellSize);
 
         }
         public Vector3 GridToSpace(Vector3 grid)

@@ -21,7 +21,7 @@ namespace Fenledex.DefendersOfTheForest
         public GUIStyle myStyle4;
         public GUIStyle myStyle5;
 
-        public static int i = 0;
+        public static int levelIndex = 0;
 
         System.Collections.Generic.List<LevelSelection_LevelController> LevelList;
 
@@ -51,7 +51,7 @@ namespace Fenledex.DefendersOfTheForest
         {
             // Reloads progress so locks and stars reflect results from the last game.
             LevelManager.LoadSettings();
-            i = 0;
+            levelIndex = 0;
             int firstUnfinishedLevelOrder = -1;
 
 
@@ -64,19 +64,19 @@ namespace Fenledex.DefendersOfTheForest
 
                 Level level = LevelManager.Levels[c];
 
-                var l = Instantiate(LevelBP, new Vector3(19.85f * i, 1, 16), Quaternion.Euler(90f, 180f, 0f)) as GameObject;
+                var levelTile = Instantiate(LevelBP, new Vector3(19.85f * levelIndex, 1, 16), Quaternion.Euler(90f, 180f, 0f)) as GameObject;
                 
-                l.GetComponent<LevelSelection_LevelController>().Level = level;
-                l.GetComponent<LevelSelection_LevelController>().LevelNumber = i;
-                LevelList.Add(l.GetComponent<LevelSelection_LevelController>());
+                levelTile.GetComponent<LevelSelection_LevelController>().Level = level;
+                levelTile.GetComponent<LevelSelection_LevelController>().LevelNumber = levelIndex;
+                LevelList.Add(levelTile.GetComponent<LevelSelection_LevelController>());
 
                 
                 // The first locked level marks where play stops; the camera starts on it.
                 if (level.IsLocked && firstUnfinishedLevelOrder == -1)
-                    firstUnfinishedLevelOrder = i;
+                    firstUnfinishedLevelOrder = levelIndex;
 
 
-                i++;
+                levelIndex++;
             }
 
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 namespace Fenledex.DefendersOfTheForest
 {
@@ -102,9 +101,9 @@ namespace Fenledex.DefendersOfTheForest
 		/// <summary>
 		/// Shows the detector mesh as the range indicator while the tree is selected.
 		/// </summary>
-		public void SetSelected(bool yea)
+		public void SetSelected(bool selected)
 		{
-			detector.GetComponent<MeshRenderer>().enabled = yea;
+			detector.GetComponent<MeshRenderer>().enabled = selected;
 		}
 		
 		// Update is called once per frame
@@ -164,27 +163,19 @@ namespace Fenledex.DefendersOfTheForest
 				
 				int itr = 0;
 				
-				List<int> ss = new List<int>();
-				
-				for(int ID = 0; ID < LevelManager.CurrentLevel.AllowedAnimals.Count ; ID++)
-				{
-					ss.Add((int)LevelManager.CurrentLevel.AllowedAnimals[ID]);
-				}
-				
-				// Icons sit on radius f1 and the cost labels on twice that radius, outside the
-				// icons.
-				float f1 = Screen.width/16.4f;
-				float f2 = Screen.width/8.2f ;
+				// Icons sit on iconRadius and the cost labels on labelRadius, twice as far out.
+				float iconRadius = Screen.width/16.4f;
+				float labelRadius = Screen.width/8.2f ;
 				float angle = 0;
 				foreach(UnitTypes type in LevelManager.CurrentLevel.AllowedAnimals)
 				{
 					angle = rotationAngle * itr;
 					
 					
-					Rect buttonRect = new Rect(offset.x + guiPos.x + f1*Mathf.Cos( angle ) - featherOffset.x  ,(Screen.height)- (offset.y+guiPos.y + f1*Mathf.Sin(angle) - featherOffset.y),
+					Rect buttonRect = new Rect(offset.x + guiPos.x + iconRadius*Mathf.Cos( angle ) - featherOffset.x  ,(Screen.height)- (offset.y+guiPos.y + iconRadius*Mathf.Sin(angle) - featherOffset.y),
 					                         buttonSize.x, buttonSize.y);
 					
-					Rect buttonLabelOffset = new Rect(offset.x + guiPos.x + f2*Mathf.Cos( angle ) - featherOffset.x+Screen.width*0.025f  ,(Screen.height)- (offset.y + guiPos.y + f2*Mathf.Sin(angle) - featherOffset.y-Screen.width*0.03f),
+					Rect buttonLabelOffset = new Rect(offset.x + guiPos.x + labelRadius*Mathf.Cos( angle ) - featherOffset.x+Screen.width*0.025f  ,(Screen.height)- (offset.y + guiPos.y + labelRadius*Mathf.Sin(angle) - featherOffset.y-Screen.width*0.03f),
 					                         buttonSize.x, buttonSize.y);
 					
 					
@@ -327,10 +318,10 @@ namespace Fenledex.DefendersOfTheForest
 		{
 			// The seed spawns five units above the tree and keeps a back-reference so pickup can
 			// credit this tree.
-			GameObject sty = GameObject.Instantiate(seedBP, transform.position + Vector3.up*5.0f , Quaternion.identity ) as GameObject ;
+			GameObject seedObj = GameObject.Instantiate(seedBP, transform.position + Vector3.up*5.0f , Quaternion.identity ) as GameObject ;
 			
-			SeedController s = sty.GetComponent<SeedController>();
-			s.Tree = this;
+			SeedController seed = seedObj.GetComponent<SeedController>();
+			seed.Tree = this;
 			
 			if(HedeSettings.Sound)
 				world.PlaySound("seed");

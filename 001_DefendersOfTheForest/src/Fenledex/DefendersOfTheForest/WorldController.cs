@@ -179,15 +179,15 @@ namespace Fenledex.DefendersOfTheForest
 			// GUI rects use a top-left origin while input uses bottom-left, so y is flipped before
 			// testing.
 			rectPos.y = Screen.height - rectPos.y;
-			bool flag = false;
+			bool insideClickableArea = false;
 
 			foreach (Rect rect in this.clickableArea)
 			{
 				// Any matching rect is enough.
-				flag |= rect.Contains(rectPos);
+				insideClickableArea |= rect.Contains(rectPos);
 			}
 
-			if (!flag)
+			if (!insideClickableArea)
 			{
 				return;
 			}
@@ -216,8 +216,7 @@ namespace Fenledex.DefendersOfTheForest
 				}
 				else if (this.trees.ContainsKey(this.selectedGrid))
 				{
-					TreeController selTree = this.trees[this.selectedGrid];
-					this.SelectedTree = selTree;
+					this.SelectedTree = this.trees[this.selectedGrid];
 				}
 			}
 		}
@@ -274,9 +273,9 @@ namespace Fenledex.DefendersOfTheForest
 			GUI.enabled = true;
 		}
 
-		public void SetTileGUIEnabled(bool yea)
+		public void SetTileGUIEnabled(bool enable)
 		{
-			if (!yea)
+			if (!enable)
 			{
 				this.showingTileGUI = false;
 			}
@@ -426,7 +425,7 @@ namespace Fenledex.DefendersOfTheForest
 				// but never out of range.
 				int index = UnityEngine.Random.Range(0, this.trees.Count);
 				// ElementAt walks the collection, making each pick linear in the number of trees.
-				TreeController tree = this.trees.Values.ElementAt<TreeController>(index);
+				TreeController tree = this.trees.Values.ElementAt(index);
 				tree.ProduceSeed();
 			}
 		}

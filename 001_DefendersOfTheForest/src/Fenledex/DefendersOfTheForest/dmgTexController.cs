@@ -8,7 +8,7 @@ using System.Collections; namespace Fenledex.DefendersOfTheForest
 	{
 		GUISkin mySkin;
 		Vector3 guiPos;
-		public int a;
+		public int amount;
 		
 		
 		GUIStyle style;
@@ -44,8 +44,8 @@ using System.Collections; namespace Fenledex.DefendersOfTheForest
 		{		
 			GUI.skin = mySkin;
 			style.normal.textColor = Color.red;
-			// a is the amount shown, prefixed with a minus sign.
-			GUI.Label(new Rect(guiPos.x, Screen.height-guiPos.y+Screen.height/20,100, 40), "-" + this.a, style);
+			// The amount is shown prefixed with a minus sign.
+			GUI.Label(new Rect(guiPos.x, Screen.height-guiPos.y+Screen.height/20,100, 40), "-" + this.amount, style);
 			style.normal.textColor = orgColor;
 		}
 		

@@ -3,7 +3,7 @@ namespace Fenledex.DefendersOfTheForest{
 	public class hopeDenemeController : MonoBehaviour {
 		Vector3 guiPos ;
 		private GUISkin mySkin ;
-		public int a;
+		public int amount;
 		public Font nFont;
 		GUIStyle style ;
 		Color orgColor ;
@@ -42,7 +42,7 @@ namespace Fenledex.DefendersOfTheForest{
 			// GUI y runs downward, hence Screen.height minus guiPos.y, then pushed down by a
 			// twentieth of the screen.
 			GUI.Label (new Rect (guiPos.x, Screen.height - guiPos.y+Screen.height/20,100,40),
-			           "+" + a.ToString() + " HOPE", style);
+			           "+" + amount.ToString() + " HOPE", style);
 			// The style belongs to a shared skin asset, so its colour is restored after drawing.
 			style.normal.textColor = orgColor;
 		}

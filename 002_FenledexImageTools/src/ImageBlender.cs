@@ -28,19 +28,19 @@ namespace Fenledex.ImageTools
 		public static byte[] Blend(byte[] img1Raw,byte[] img2Raw)
 		{
             
-            using MemoryStream mem_img1 = new MemoryStream(img1Raw);
-            using Bitmap sour_img1 = new Bitmap(mem_img1);
-            using MemoryStream mem_img2 = new MemoryStream(img2Raw);
-            using Bitmap sour_img2 = new Bitmap(mem_img2);
+            using MemoryStream img1Stream = new MemoryStream(img1Raw);
+            using Bitmap img1 = new Bitmap(img1Stream);
+            using MemoryStream img2Stream = new MemoryStream(img2Raw);
+            using Bitmap img2 = new Bitmap(img2Stream);
 
          
-            using Bitmap result = new Bitmap(sour_img1.Width, sour_img1.Height, PixelFormat.Format32bppArgb);
+            using Bitmap result = new Bitmap(img1.Width, img1.Height, PixelFormat.Format32bppArgb);
 
            
             using Graphics g = Graphics.FromImage(result);
             // Draw order matters: the second image's opaque pixels cover the first.
-            g.DrawImage(sour_img1, Point.Empty);
-            g.DrawImage(sour_img2, Point.Empty);
+            g.DrawImage(img1, Point.Empty);
+            g.DrawImage(img2, Point.Empty);
             using MemoryStream ms = new MemoryStream();
             result.Save(ms, ImageFormat.Png);
             return ms.ToArray();
@@ -53,13 +53,13 @@ namespace Fenledex.ImageTools
 		public static byte[] Blend(byte[] canvasRaw, byte[] sourceRaw, int destinationX,int destinationY,int destinationW,int destinationH)
 		{
 
-            using MemoryStream mem_img1 = new MemoryStream(canvasRaw);
-            using Bitmap canvas = new Bitmap(mem_img1);
-            using MemoryStream mem_img2 = new MemoryStream(sourceRaw);
-            using Bitmap sour_img2 = new Bitmap(mem_img2);
+            using MemoryStream canvasStream = new MemoryStream(canvasRaw);
+            using Bitmap canvas = new Bitmap(canvasStream);
+            using MemoryStream sourceStream = new MemoryStream(sourceRaw);
+            using Bitmap source = new Bitmap(sourceStream);
             
             using Graphics g = Graphics.FromImage(canvas);
-            g.DrawImage(sour_img2, destinationX,destinationY,destinationW,destinationH);
+            g.DrawImage(source, destinationX,destinationY,destinationW,destinationH);
             using MemoryStream ms = new MemoryStream();
             canvas.Save(ms, ImageFormat.Png);
             return ms.ToArray();

@@ -40,8 +40,8 @@ namespace Fenledex.ImageTools
         public static void LoadLevel(string levelPath)
         {
             byte[] allBytes = File.ReadAllBytes(levelPath);
-            MemoryStream mem_img1 = new MemoryStream(allBytes);
-            using (BinaryReader br = new BinaryReader(mem_img1))
+            MemoryStream levelStream = new MemoryStream(allBytes);
+            using (BinaryReader br = new BinaryReader(levelStream))
             {
                 
 				// The version string is read first so the stream advances past it. A zero-length
@@ -68,25 +68,25 @@ namespace Fenledex.ImageTools
                     {
                         // One entry per upgrade level: each unit type maps to its property values.
                         // A repeated unit or property byte within one entry throws on Add.
-                        Dictionary<UnitTypes, Dictionary<UnitPropertyTypes, float>> tempUpgradeLevels = new Dictionary<UnitTypes, Dictionary<UnitPropertyTypes, float>>();
+                        Dictionary<UnitTypes, Dictionary<UnitPropertyTypes, float>> upgradeLevel = new Dictionary<UnitTypes, Dictionary<UnitPropertyTypes, float>>();
                         int unitCount = br.ReadInt32();
                         for (int k = 0; k < unitCount; k++)
                         {
                             // Enum values are stored as single bytes, so the enum ordinals must
                             // match the writer's.
-                            UnitTypes myType = (UnitTypes)br.ReadByte();
-                            Dictionary<UnitPropertyTypes, float> tmpDict = new Dictionary<UnitPropertyTypes, float>();
+                            UnitTypes unitType = (UnitTypes)br.ReadByte();
+                            Dictionary<UnitPropertyTypes, float> properties = new Dictionary<UnitPropertyTypes, float>();
 
                             int propCount = br.ReadInt32();
                             for (int l = 0; l < propCount; l++)
                             {
                                 UnitPropertyTypes prop = (UnitPropertyTypes)br.ReadByte();
-                                float fVal = br.ReadSingle();
-                                tmpDict.Add(prop, fVal);
+                                float value = br.ReadSingle();
+                                properties.Add(prop, value);
                             }
-                            tempUpgradeLevels.Add(myType, tmpDict);
+                            upgradeLevel.Add(unitType, properties);
                         }
-                        lvl.upgradeLevels.Add(tempUpgradeLevels);
+                        lvl.upgradeLevels.Add(upgradeLevel);
                     }
 
                     int allowedCount = br.ReadInt32();
@@ -116,17 +116,17 @@ namespace Fenledex.ImageTools
                     {
                         EnemyTypes type = (EnemyTypes)br.ReadByte();
 
-                        Dictionary<EnemyPropertyTypes, float> tmpDict = new Dictionary<EnemyPropertyTypes, float>();
+                        Dictionary<EnemyPropertyTypes, float> properties = new Dictionary<EnemyPropertyTypes, float>();
 
                         int propCount = br.ReadInt32();
                         for (int l = 0; l < propCount; l++)
                         {
                             EnemyPropertyTypes prop = (EnemyPropertyTypes)br.ReadByte();
-                            float fVal = br.ReadSingle();
-                            tmpDict.Add(prop, fVal);
+                            float value = br.ReadSingle();
+                            properties.Add(prop, value);
                         }
 
-                        lvl.enemies.Add(type, tmpDict);
+                        lvl.enemies.Add(type, properties);
                     }
 
 
@@ -137,8 +137,8 @@ namespace Fenledex.ImageTools
                     gridHeight = br.ReadInt32();
 
                     // The cell size is fixed here rather than read from the file.
-                    int sizeCell = 10;
-                    lvl.Map = new LevelMap(sizeCell, new Vector3(gridWidth, 1f, gridHeight));
+                    int cellSize = 10;
+                    lvl.Map = new LevelMap(cellSize, new Vector3(gridWidth, 1f, gridHeight));
 					int layerCount = 0;
 
                     layerCount = br.ReadInt32();
@@ -156,20 +156,20 @@ namespace Fenledex.ImageTools
                         // becomes the layer's key, so two layers with the same second name throw
                         // on Add.
                         layer.Name = Tools.ReadString(br);
-                        int widthCount = br.ReadInt32();
+                        int rowCount = br.ReadInt32();
                         // The outer count runs over rows, stored top row first. Row m goes to
-                        // column widthCount-m-1, so with 4 rows, m=0 lands at index 3. The grid
-                        // must be at least tilesSize × widthCount, or the assignment throws.
-                        for (int m = 0; m < widthCount; m++)
+                        // row index rowCount-m-1, so with 4 rows, m=0 lands at index 3. The grid
+                        // must be at least columnCount × rowCount, or the assignment throws.
+                        for (int m = 0; m < rowCount; m++)
                         {
-                            int tilesSize = br.ReadInt32();
-                            for (int j = 0; j < tilesSize; j++)
+                            int columnCount = br.ReadInt32();
+                            for (int j = 0; j < columnCount; j++)
                             {
                                 short id = br.ReadInt16();
                                 short type = br.ReadInt16();
 
                                 Tile tile = new Tile(type, id);
-                                layer.Tiles[j, widthCount - m - 1] = tile;
+                                layer.Tiles[j, rowCount - m - 1] = tile;
 
                             }
 
@@ -202,16 +202,14 @@ namespace Fenledex.ImageTools
                 // The extension match is case-sensitive, so ".PNG" files are skipped.
                 if (inf.Extension != ".png") continue;
                
-				Bitmap b = new Bitmap(fName);
-				tilesMap.Add(Path.GetFileNameWithoutExtension(inf.Name), b);
+				Bitmap tile = new Bitmap(fName);
+				tilesMap.Add(Path.GetFileNameWithoutExtension(inf.Name), tile);
             }
 
            
             Size displaySize = new Size(1024, 1024);
-            foreach (Level s in allLevels.Values)
+            foreach (Level curLevel in allLevels.Values)
             {
-                Level curLevel = s;
-                
                 string targetImgName = Path.Combine(targetTexturesPath, curLevel.name + "FullTex.png");
 
                 LevelMap map = curLevel.Map;
@@ -267,16 +265,7 @@ namespace Fenledex.ImageTools
                         }
                     }
                 // A failed save is passed on to the caller, and no later level is written.
-                try
-                {
-                    oneTexture.Save(targetImgName);
-                }
-                catch (Exception ex)
-                {
-                    string a = ex.Message;
-                    throw;
-
-                }
+                oneTexture.Save(targetImgName);
             }
         }
     }

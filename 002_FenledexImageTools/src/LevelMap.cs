@@ -50,7 +50,7 @@ namespace Fenledex.ImageTools
         /// </summary>
         public Vector3 Normalizator
         {
-            get { return new Vector3(((float)GridWidth * cellSize) / 2f, 0f, ((float)GridHeight * cellSize) / 2f); }
+            get { return new Vector3((GridWidth * cellSize) / 2f, 0f, (GridHeight * cellSize) / 2f); }
         }
         /// <summary>
         /// Half of one cell. With cell size 10 this is (5, 0, 5).

@@ -80,9 +80,9 @@ namespace Fenledex.ImageTools
 		/// </summary>
 		public static string ReadString(BinaryReader reader)
 		{
-			int BiteCountString=reader.ReadInt32();
-			byte[]result=reader.ReadBytes(BiteCountString);
-			return System.Text.Encoding.Unicode.GetString(result);
+			int byteCount=reader.ReadInt32();
+			byte[]bytes=reader.ReadBytes(byteCount);
+			return System.Text.Encoding.Unicode.GetString(bytes);
 		}
         public static string DumpDictionary<KEYTYPE, VALTYPE>(Dictionary<KEYTYPE, VALTYPE> dic)
         {

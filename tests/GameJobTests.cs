@@ -6,11 +6,11 @@ using static Tests.PlayerRun;
 
 namespace Tests
 {
-    /// <summary>One test a game job (G1 to G14), each run through the player from the intro.</summary>
+    /// <summary>One test a game job, each run through the player from the intro.</summary>
     public class GameJobTests
     {
         [Fact]
-        public void G1IntroShakesTheLogoWritesOptionsAndOpensLoadingAfterFourSeconds()
+        public void IntroShakesTheLogoWritesOptionsAndOpensLoadingAfterFourSeconds()
         {
             string data = NewDataFolder();
             string output = Play("wait 3\nobjects\nwait 0.5\nwait 0.6\n", data);
@@ -21,7 +21,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G2LoadingReadsLevelsProgressAndWalletThenOpensTheMainMenu()
+        public void LoadingReadsLevelsProgressAndWalletThenOpensTheMainMenu()
         {
             string data = NewDataFolder();
             string output = Play(ToMenu, data);
@@ -32,7 +32,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G3LevelSelectionShowsLocksNumbersAndStarsScrollsAndOpensAnUnlockedLevel()
+        public void LevelSelectionShowsLocksNumbersAndStarsScrollsAndOpensAnUnlockedLevel()
         {
             string output = Play(ToMenu + "scene LevelSelectionScene\nwait 0.2\ngui\nobjects\ndrag 900 600 700 600\nobjects\ndrag 700 600 800 600\nobjects\nclick 165 346\nwait 0.1\nobjects\nscene LevelSelectionScene\nkey Escape\n");
             string gui = After(output, "gui");
@@ -51,7 +51,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G4LevelLoadingShowsATipAndTheAdThenStartsTheGame()
+        public void LevelLoadingShowsATipAndTheAdThenStartsTheGame()
         {
             string output = Play(ToMenu + "scene LevelSelectionScene\nwait 0.2\nclick 310 346\nwait 0.2\ngui\npress Start\nwait 0.1\n");
             string loading = After(output, "gui");
@@ -70,7 +70,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G5TheWorldIsBuiltFromTheMapWithTheHud()
+        public void TheWorldIsBuiltFromTheMapWithTheHud()
         {
             string output = Play(ToFirstLevel + "objects\ngui\ncell 1 3\ngui\n");
             string objects = After(output, "objects");
@@ -85,7 +85,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G6ASeedPlantsATreeOnAFreeCellAndTreesProduceSeeds()
+        public void ASeedPlantsATreeOnAFreeCellAndTreesProduceSeeds()
         {
             string output = Play(ToFirstLevel + "cell 4 1\ngui\npress seed\nobjects\ngui\nwait 8\ngui\ndrag 640 300 640 719\nobjects\n");
             Assert.Contains("Button (647, 513, 60x60) \"\" [seed]", After(output, "cell 4 1"));
@@ -97,7 +97,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G7ATreeOffersTheAnimalsBuysUpgradesAndSendsAwayGreyingWhatHopeCannotPay()
+        public void ATreeOffersTheAnimalsBuysUpgradesAndSendsAwayGreyingWhatHopeCannotPay()
         {
             string output = Play(ToFirstLevel +
                 "cell 2 2\ngui\npress monkey\nobjects\ncell 2 2\ngui\npress upgrade\nwait 0.1\ngui\npress monkey\nwait 0.1\nobjects\n" +
@@ -118,7 +118,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G8WavesWalkTheRoadCostO2AtTheBaseAndEndInGameOver()
+        public void WavesWalkTheRoadCostO2AtTheBaseAndEndInGameOver()
         {
             string output = Play(ToFirstLevel + "wait 2.2\ngui\nwait 2\nobjects\nwait 6\nobjects\ngui\nwait 20\ngui\n");
             Assert.Contains("\"WAVE 1\"", output.Split("> gui")[1]);
@@ -137,7 +137,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G9DefendersHitEnemiesAndDeathsCreditHope()
+        public void DefendersHitEnemiesAndDeathsCreditHope()
         {
             string output = Play(ToFirstLevel + "cell 2 4\npress seed\ncell 4 4\npress seed\n" +
                 "cell 2 2\npress monkey\ncell 2 4\npress bear\ncell 4 4\npress beehive\nwait 3.9\nobjects\ngui\nwait 30\ngui\n");
@@ -150,7 +150,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G10AFinishedLevelScoresPaysUnlocksTheNextAndTheLastOneOpensTheOutro()
+        public void AFinishedLevelScoresPaysUnlocksTheNextAndTheLastOneOpensTheOutro()
         {
             string data = NewDataFolder();
             string output = Play(ToFirstLevel + "key E\ngui\npress Next Level\nwait 0.1\npress Start\nwait 0.1\ngui\n", data);
@@ -173,7 +173,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G11ZoomPanPauseSpeedAndTheMenuWithSettingsRestartAndMainMenu()
+        public void ZoomPanPauseSpeedAndTheMenuWithSettingsRestartAndMainMenu()
         {
             string data = NewDataFolder();
             string output = Play(ToFirstLevel + "wheel 3\nobjects\nwheel 30\nobjects\nrdrag 600 300 700 300\nobjects\npress pause\nwait 0.1\ngui\npress speedUp\nwait 0.1\ngui\n" +
@@ -195,7 +195,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G12TheGuideShowsTheStoryAndTheDefendersScrollsAndGoesBack()
+        public void TheGuideShowsTheStoryAndTheDefendersScrollsAndGoesBack()
         {
             string output = Play(ToMenu + "scene GuideScene\nwait 0.1\ngui\npress DEFENDERS\nwait 0.1\ngui\ndrag 600 300 600 400\ngui\nkey Escape\n");
             Assert.Contains("The lumberjacks are coming for the forest.", output.Split("> gui")[1]);
@@ -207,7 +207,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G13TheShopSellsStepsForCoinsRefusesWithoutAndItsPacksFailUnpaid()
+        public void TheShopSellsStepsForCoinsRefusesWithoutAndItsPacksFailUnpaid()
         {
             string data = NewDataFolder();
             Play(ToMenu, data);
@@ -231,7 +231,7 @@ namespace Tests
         }
 
         [Fact]
-        public void G14TheStoryScreenGoesBackToTheMainMenu()
+        public void TheStoryScreenGoesBackToTheMainMenu()
         {
             string output = Play(ToMenu + "scene StoryScene\nwait 0.1\npress Back\n");
             Assert.Contains("== scene MainMenuScene", After(output, "press Back"));
